@@ -36,9 +36,7 @@ internal sealed class HudMarkerLayer : System.IDisposable
     {
         nearest.Clear();
         var camera = hud.cameraRigController ? hud.cameraRigController.sceneCam : null;
-        // Comparing to null first handles a missing rig; the implicit bool then catches a
-        // destroyed camera.
-        if (camera == null || !camera) { Hide(); return; }
+        if (!camera) { Hide(); return; }
         // Distances are measured from the viewed body, or from the camera when there is none.
         var origin = hud.targetBodyObject ? hud.targetBodyObject.transform.position : camera.transform.position;
         foreach (var target in targets)
@@ -55,7 +53,7 @@ internal sealed class HudMarkerLayer : System.IDisposable
     public void Render(MarkerSettings settings)
     {
         var camera = hud.cameraRigController ? hud.cameraRigController.sceneCam : null;
-        if (camera == null || !camera || !camera.isActiveAndEnabled || !hud.mainContainer.activeInHierarchy || !Run.instance || settings.MaximumMarkers.Value == 0) { Hide(); return; }
+        if (!camera || !camera.isActiveAndEnabled || !hud.mainContainer.activeInHierarchy || !Run.instance || settings.MaximumMarkers.Value == 0) { Hide(); return; }
         var origin = hud.targetBodyObject ? hud.targetBodyObject.transform.position : camera.transform.position;
         var scale = MarkerRules.ScaleFromPercent(settings.MarkerSize.Value);
         for (var i = 0; i < nearest.Count; i++)
@@ -74,8 +72,7 @@ internal sealed class HudMarkerLayer : System.IDisposable
             // 45 and 48 scale with the marker so the edge margins grow with it.
             if (!MarkerProjection.TryPlace(normalised.x, normalised.y, normalised.z, root.rect.width, root.rect.height,
                 45f * scale, 48f * scale, out var placement)) { views[i].Hide(); continue; }
-            var distance = Mathf.Sqrt(worldSqr);
-            views[i].Show(new Vector2(placement.X, placement.Y), scale, distance);
+            views[i].Show(new Vector2(placement.X, placement.Y), scale, Mathf.Sqrt(worldSqr));
         }
     }
     public void Hide() { foreach (var view in views) view.Hide(); }
