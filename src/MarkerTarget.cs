@@ -44,11 +44,11 @@ internal static class PickupDiscovery
     {
         targets.Clear();
         foreach (var pickup in InstanceTracker.GetInstancesList<GenericPickupController>())
-            if (pickup && pickup.isActiveAndEnabled && TryDescribe(pickup.pickup, settings, out var def, out var category, out var lunar))
-                targets.Add(new(pickup, pickup.pickup, false, def, category, lunar));
+            if (pickup && pickup.isActiveAndEnabled && TryDescribe(pickup.pickup, settings, out var def, out var category, out var lunarEquipment))
+                targets.Add(new(pickup, pickup.pickup, false, def, category, lunarEquipment));
         foreach (var picker in InstanceTracker.GetInstancesList<PickupPickerController>())
-            if (picker && picker.isActiveAndEnabled && picker.available && IsCommandEssence(picker) && TryDescribeCommand(picker, settings, out var pickup, out var def, out var category, out var lunar))
-                targets.Add(new(picker, pickup, true, def, category, lunar));
+            if (picker && picker.isActiveAndEnabled && picker.available && IsCommandEssence(picker) && TryDescribeCommand(picker, settings, out var pickup, out var def, out var category, out var lunarEquipment))
+                targets.Add(new(picker, pickup, true, def, category, lunarEquipment));
     }
     /// <summary>
     /// Looked up by name because the field may be non-public; a null result makes every command
@@ -100,19 +100,19 @@ internal static class PickupDiscovery
 
     // Command can carry temporary and rental status as prefab state, not merely as
     // an option contributed by the source pickup. Unify only consistent choices.
-    private static bool TryDescribeCommand(PickupPickerController picker, MarkerSettings settings, out UniquePickup pickup, out PickupDef def, out MarkerCategory category, out bool lunar)
+    private static bool TryDescribeCommand(PickupPickerController picker, MarkerSettings settings, out UniquePickup pickup, out PickupDef def, out MarkerCategory category, out bool lunarEquipment)
     {
-        pickup = default; def = null; category = MarkerCategory.Unknown; lunar = false;
+        pickup = default; def = null; category = MarkerCategory.Unknown; lunarEquipment = false;
         var found = false;
         if (picker.options == null) return false;
         foreach (var option in picker.options)
         {
-            if (!option.available || !TryDescribe(option.pickup, settings, out var optionDef, out var optionCategory, out var optionLunar)) continue;
-            // Any available option that disagrees on category, lunar, temp or rental status
+            if (!option.available || !TryDescribe(option.pickup, settings, out var optionDef, out var optionCategory, out var optionLunarEquipment)) continue;
+            // Any available option that disagrees on category, lunar equipment, temp or rental status
             // rejects the whole picker.
-            if (found && (category != optionCategory || lunar != optionLunar || pickup.isTempItem != option.pickup.isTempItem || pickup.isRental != option.pickup.isRental)) return false;
+            if (found && (category != optionCategory || lunarEquipment != optionLunarEquipment || pickup.isTempItem != option.pickup.isTempItem || pickup.isRental != option.pickup.isRental)) return false;
             if (found) continue;
-            pickup = option.pickup; def = optionDef; category = optionCategory; lunar = optionLunar; found = true;
+            pickup = option.pickup; def = optionDef; category = optionCategory; lunarEquipment = optionLunarEquipment; found = true;
         }
         if (found && picker.pickupThatGeneratedOptions.HasValue)
         {
